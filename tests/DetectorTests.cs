@@ -45,4 +45,21 @@ public class DetectorTests
       "<value name=\"0\" type=\"string\">USB\\VID_03EB&amp;PID_2FE20\\6&amp;1</value>\n" +
       "<value name=\"1\" type=\"expand\">USB\\VID_03EB&amp;PID_2FE2\\6&amp;1</value>\n"));
   }
+
+  [Fact]
+  public void GPUDetectorPrintsTypeRelevantPropertiesAndInactiveNotice()
+  {
+    string repository = Directory.CreateTempSubdirectory().FullName;
+    File.WriteAllText(Path.Combine(repository, "Win32_VideoController.txt"),
+      "AdapterCompatibility=Advanced Micro Devices, Inc.\nAdapterRAM=4096\nCaption=Radeon\nCurrentHorizontalResolution=2560\nDescription=Radeon RX\nName=Radeon RX 6600\n\n" +
+      "AdapterCompatibility=Matrox\nCaption=G200\nCurrentHorizontalResolution=\nDescription=G200e\nName=Matrox G200e\n");
+
+    var (exitCode, output) = Run("002_GPUDetector/bin/Debug/net48/GPUDetector.exe", "WMI_REPOSITORY", repository);
+
+    Assert.Equal(0, exitCode);
+    Assert.Equal(
+      "GPU Type: AMD\n\tAdapterCompatibility: Advanced Micro Devices, Inc.\n\tCaption: Radeon\n\tDescription: Radeon RX\n\tName: Radeon RX 6600\n\n" +
+      "GPU Type: Unknown\n\tAdapterCompatibility: Matrox\n\tCaption: G200\n[This adapter is not currently active!]\n\tDescription: G200e\n\tName: Matrox G200e\n\n" +
+      "Press any key to exit...", output);
+  }
 }
