@@ -52,7 +52,7 @@ public class DetectorTests
     string repository = Directory.CreateTempSubdirectory().FullName;
     File.WriteAllText(Path.Combine(repository, "Win32_VideoController.txt"),
       "AdapterCompatibility=Advanced Micro Devices, Inc.\nAdapterRAM=4096\nCaption=Radeon\nCurrentHorizontalResolution=2560\nDescription=Radeon RX\nName=Radeon RX 6600\n\n" +
-      "AdapterCompatibility=Matrox\nCaption=G200\nCurrentHorizontalResolution=\nDescription=G200e\nName=Matrox G200e\n");
+      "AdapterCompatibility=Matrox\nCaption=G200\nCurrentHorizontalResolution=\nDescription=G200e\nName=Matrox G200e\n\nAdapterCompatibility=\nName=Remote\n");
 
     var (exitCode, output) = Run("002_GPUDetector/bin/Debug/net48/GPUDetector.exe", "WMI_REPOSITORY", repository);
 
@@ -60,6 +60,7 @@ public class DetectorTests
     Assert.Equal(
       "GPU Type: AMD\n\tAdapterCompatibility: Advanced Micro Devices, Inc.\n\tCaption: Radeon\n\tDescription: Radeon RX\n\tName: Radeon RX 6600\n\n" +
       "GPU Type: Unknown\n\tAdapterCompatibility: Matrox\n\tCaption: G200\n[This adapter is not currently active!]\n\tDescription: G200e\n\tName: Matrox G200e\n\n" +
+      "GPU Type: Unknown\n\tAdapterCompatibility: \n\tName: Remote\n\n" +
       "Press any key to exit...", output);
   }
 }

@@ -37,7 +37,7 @@ namespace GPUDetector
 
         // Matching is exact and case-sensitive, so any other vendor string, or a differently
         // worded one, reports "Unknown".
-        switch (property.Value.ToString())
+        switch (property.Value?.ToString())
         {
           case "NVIDIA":
             Console.WriteLine("NVIDIA");
