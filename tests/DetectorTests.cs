@@ -25,7 +25,7 @@ public class DetectorTests
     string key = Path.Combine(store, "LocalMachine/system/currentcontrolset/services/libusb0/enum");
     Directory.CreateDirectory(key);
     File.WriteAllText(Path.Combine(key, "values.xml"), $"<values>\n{values}</values>\n");
-    return Run("001_AtmelDetector/bin/Debug/net48/AtmelDetector.exe", "MONO_REGISTRY_PATH", store).ExitCode;
+    return Run("AtmelDetector/bin/Debug/net48/AtmelDetector.exe", "MONO_REGISTRY_PATH", store).ExitCode;
   }
 
   [Fact]
@@ -54,7 +54,7 @@ public class DetectorTests
       "AdapterCompatibility=Advanced Micro Devices, Inc.\nAdapterRAM=4096\nCaption=Radeon\nCurrentHorizontalResolution=2560\nDescription=Radeon RX\nName=Radeon RX 6600\n\n" +
       "AdapterCompatibility=Matrox\nCaption=G200\nCurrentHorizontalResolution=\nDescription=G200e\nName=Matrox G200e\n\nAdapterCompatibility=\nName=Remote\n");
 
-    var (exitCode, output) = Run("002_GPUDetector/bin/Debug/net48/GPUDetector.exe", "WMI_REPOSITORY", repository);
+    var (exitCode, output) = Run("GPUDetector/bin/Debug/net48/GPUDetector.exe", "WMI_REPOSITORY", repository);
 
     Assert.Equal(0, exitCode);
     Assert.Equal(
