@@ -51,10 +51,9 @@ namespace AtmelDetector
                 var regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"System\CurrentControlSet\Services\libusb0\Enum");
                 foreach (string valueName in regKey.GetValueNames())
                 {
-                    int completelyUnusedInt;
                     // Only numbered values are matched, which skips non-numeric names such as
                     // "Count".
-                    bool isNumericalValueName = int.TryParse(valueName, out completelyUnusedInt);
+                    bool isNumericalValueName = int.TryParse(valueName, out _);
                     if (isNumericalValueName)
                     {
                         if (regKey.GetValueKind(valueName) == RegistryValueKind.String)
